@@ -41,30 +41,34 @@ namespace BepInEx.Configuration
 {
     public class ConfigFile
     {
-        private readonly string path;
+        private readonly Dictionary<(string, string), string> values = new Dictionary<(string, string), string>();
 
-        public ConfigFile(string path) => this.path = path;
-
-        // Takes `key = value` under `[section]`; the default stays where the file or the key is absent.
-        public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description)
+        // Takes `key = value` under `[section]`.
+        public ConfigFile(string path)
         {
-            ConfigEntry<T> entry = new ConfigEntry<T> { Value = defaultValue };
-            string current = null;
+            string section = null;
             foreach (string line in File.Exists(path) ? File.ReadAllLines(path) : [])
             {
                 string text = line.Trim();
                 if (text.StartsWith('[') && text.EndsWith(']'))
                 {
-                    current = text[1..^1];
+                    section = text[1..^1];
                 }
-                else if (current == section && text.Split('=', 2) is [string name, string value] && name.Trim() == key)
+                else if (text.Split('=', 2) is [string key, string value])
                 {
-                    entry.Value = (T)Convert.ChangeType(value.Trim(), typeof(T), CultureInfo.InvariantCulture);
+                    values[(section, key.Trim())] = value.Trim();
                 }
             }
-
-            return entry;
         }
+
+        // The default stays where the file or the key is absent.
+        public ConfigEntry<T> Bind<T>(string section, string key, T defaultValue, string description) =>
+            new ConfigEntry<T>
+            {
+                Value = values.TryGetValue((section, key), out string value)
+                    ? (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture)
+                    : defaultValue
+            };
     }
 
     public class ConfigEntry<T>
